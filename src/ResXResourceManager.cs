@@ -134,13 +134,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
         #region Destructor
         public void Dispose()
         {
-            // Readers for files added without persistence are stored as null and were already
-            // closed, so they are skipped.
-            foreach (ResXResourceReader filehandle in loadedResXFiles.Values)
-            {
-                if (filehandle!=null)
-                    filehandle.Close();
-            }
+            CloseFileHandles();
             // Subscribers are told after the handles are closed. The dictionaries are not cleared,
             // so a lookup after disposal can still hit cached values.
             this.OnObjectDisposed(new DisposeEventArgs(this));
@@ -365,10 +359,43 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
         /// <param name="RootDirectory">The root directory</param>
         public void ChangeCultureInfoOfTheObject(CultureInfo cultureInfo, string RootDirectory)
         {
-            throw new NotImplementedException("Change cultural info is not implemented yet");
+            // Each loaded file is named again without its culture, so that PolishResXFileInfo
+            // resolves it to RootDirectory\<culture>\<name>.<culture>.<ext> for the requested
+            // culture or its nearest parent that has a folder.
+            List<ResXFileInfo> files = new List<ResXFileInfo>();
+            foreach (ResXFileInfo file in loadedResXFiles.Keys)
+            {
+                files.Add(new ResXFileInfo(file.FileNameWithoutCultureInfo + "." + file.FileExtension, file.WeakLoad));
+            }
+            List<CultureInfo> availableCultures = ResXResourceManagerUtility.AvailableCulturesOnDisk(RootDirectory);
+            files = ResXResourceManagerUtility.PolishResXFileInfo(files, cultureInfo, availableCultures, RootDirectory);
+
+            CloseFileHandles();
+            loadedResXFiles.Clear();
+            resources.Clear();
+            ActiveCultureInfo = ResXResourceManagerUtility.GetClosestInstalledCultureInfo(availableCultures, cultureInfo);
+            foreach (ResXFileInfo file in files)
+            {
+                AddResXFileInternal(file.FilePath, file.WeakLoad, false);
+            }
+            this.OnCultureInfoChanged(EventArgs.Empty);
         }
         #endregion
         #region Private Methods
+
+        /// <summary>
+        /// Closes the readers of the files whose handles were kept open
+        /// </summary>
+        private void CloseFileHandles()
+        {
+            // Readers for files added without persistence are stored as null and were already
+            // closed, so they are skipped.
+            foreach (ResXResourceReader filehandle in loadedResXFiles.Values)
+            {
+                if (filehandle!=null)
+                    filehandle.Close();
+            }
+        }
 
         /// <summary>
         /// Checks if a specified file exists in the project already, based on the file path provided
@@ -421,7 +448,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                         if (!persistFileReference)
                             resourceReader.Close();
                         loadedResXFiles.Add(
-                            new ResXFileInfo(filePath, weakLoad), resourceReader);
+                            new ResXFileInfo(filePath, weakLoad), persistFileReference ? resourceReader : null);
                         // Clearing the local stops the finally block from closing a reader that
                         // now belongs to the dictionary.
                         resourceReader = null;

@@ -179,9 +179,9 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 return null;
             }
 
-            // Only the path root is kept, so folders between the root and the file are dropped.
-            // For "C:\a\b\Strings.resx" with fr, the result is "C:\\Strings.fr.resx".
-            string rootDirectory = System.IO.Path.GetPathRoot(filePath);
+            // The file's own folder is kept, so "C:\a\b\Strings.resx" with fr gives
+            // "C:\a\b\Strings.fr.resx".
+            string rootDirectory = System.IO.Path.GetDirectoryName(filePath);
             string fileNameWithoutCulture = GetFileNameWithoutCultureInfo(filePath);
             string extension = Path.GetExtension(filePath);
             // This guards the case handled where GetExtension returns its whole input.
@@ -345,7 +345,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 // entry.
                 ResXFileInfo resXKey = new ResXFileInfo(GetFileNameWithoutCultureInfo(file),weakLoad);
                 //Check if the key ALREADY exists
-                if (!associatedFiles.Contains(resXKey))
+                if (!associatedFiles.Exists(f => f.FileNameWithoutCultureInfo == resXKey.FileNameWithoutCultureInfo))
                 {
                     associatedFiles.Add(resXKey);
                 }
