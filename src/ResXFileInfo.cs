@@ -21,7 +21,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
             get
             {
                 // Removes the dot, since GetQualifiedPath adds its own separator.
-                return fileExtension.Replace(".",string.Empty);
+                return fileExtension == null ? null : fileExtension.Replace(".",string.Empty);
             }
             set
             {
@@ -99,7 +99,19 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                     return string.Format("{0}\\{1}.{2}.{3}", folder, fileNameWithoutCultureInfo, this.Culture.Name, fileExtension);
                 }
             }
-            // Without a culture there is no path, so FilePath also reads back as null.
+            // Without a culture the path is rebuilt from folder, name and extension alone; with no
+            // name there is no path.
+            if (!String.IsNullOrEmpty(fileNameWithoutCultureInfo))
+            {
+                if (String.IsNullOrEmpty(folder))
+                {
+                    return string.Format("{0}.{1}", fileNameWithoutCultureInfo, fileExtension);
+                }
+                else
+                {
+                    return string.Format("{0}\\{1}.{2}", folder, fileNameWithoutCultureInfo, fileExtension);
+                }
+            }
             return null;
         }
     }

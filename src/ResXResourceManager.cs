@@ -304,8 +304,8 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
 
         public bool AddResXFile(ResXFileInfo file)
         {
-            // Passes the rebuilt path, which is null when the file has no culture. The file is
-            // also kept open through the two-argument overload.
+            // Passes the rebuilt path, which has no culture part when the file has no culture. The
+            // file is also kept open through the two-argument overload.
             return AddResXFile(file.GetQualifiedPath(), file.WeakLoad);
         }
 
@@ -430,8 +430,8 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 //Set the active culture because it is not set
                 ActiveCultureInfo = ResXResourceManagerUtility.GetCultureInfoFromFileName(filePath);
             }
-            // Without mixing, a null culture from either side makes the Name access throw.
-            if (AllowCultureMix || ActiveCultureInfo.Name == ResXResourceManagerUtility.GetCultureInfoFromFileName(filePath).Name)
+            // Without mixing, a file is refused when either side has no culture.
+            if (AllowCultureMix || (ActiveCultureInfo != null && ActiveCultureInfo.Name == ResXResourceManagerUtility.GetCultureInfoFromFileName(filePath)?.Name))
             {
                 if (CheckIfFileCanBeAdded(filePath))
                 {

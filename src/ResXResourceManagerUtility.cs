@@ -28,11 +28,10 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 return null;
             }
 
-            // Passes the extension with its leading dot. A culture is taken from the extension
-            // only if that string is accepted.
-            if (IsStringACultureInfo(fileExtension))
+            // The extension without its leading dot is the culture in a name such as "Strings.de".
+            if (IsStringACultureInfo(fileExtension.Replace(".", string.Empty)))
             {
-                return new CultureInfo(fileExtension);
+                return new CultureInfo(fileExtension.Replace(".", string.Empty));
             }
             else
             {
@@ -80,13 +79,13 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
             }
 
             string fileWOExtension = System.IO.Path.GetFileNameWithoutExtension(file);
-            // With no dot in the name, the name is already free of culture and is returned as is.
-            if (fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1) == fileWOExtension)
+            // With no dot in the name, or a last dotted part that is not a culture, the name is
+            // already free of culture and is returned as is, so "My.Strings.resx" gives "My.Strings".
+            if (fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1) == fileWOExtension
+                || !IsStringACultureInfo(fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1)))
             {
                 return fileWOExtension;
             }
-            // This drops the last dotted part whether or not it is a culture, so "My.Strings.resx"
-            // gives "My".
             return fileWOExtension.Substring(0, fileWOExtension.LastIndexOf("."));
         }
 
@@ -302,11 +301,11 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 file.Culture = new CultureInfo(currentlyActiveCulture.Name);
             }
 
-            // Becomes null when no installed culture or parent matches, and the accesses below
-            // then throw.
+            // Becomes null when no installed culture or parent matches, and the file then counts as
+            // not found.
             file.Culture = GetClosestInstalledCultureInfo(availableCultures, file.Culture);
 
-            if (!System.IO.Path.IsPathRooted(file.FilePath))
+            if (file.Culture != null && !System.IO.Path.IsPathRooted(file.FilePath))
             {
                 // A relative path is replaced by basePath\culture\name.culture.ext, which also
                 // resets the culture from the new name.
@@ -315,7 +314,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                     + file.FileNameWithoutCultureInfo + @"." + file.Culture.Name + @"." + file.FileExtension;
             }
 
-            if (System.IO.File.Exists(file.FilePath))
+            if (file.Culture != null && System.IO.File.Exists(file.FilePath))
             {
                 return true;
             }
@@ -342,8 +341,9 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
             foreach (string file in filesList)
             {
                 // The stripped name lets culture variants of one file collapse into a single
-                // entry.
-                ResXFileInfo resXKey = new ResXFileInfo(GetFileNameWithoutCultureInfo(file),weakLoad);
+                // entry. The extension is kept so that a dotted name such as "My.Strings" is not
+                // read as a name and an extension.
+                ResXFileInfo resXKey = new ResXFileInfo(GetFileNameWithoutCultureInfo(file) + Path.GetExtension(file),weakLoad);
                 //Check if the key ALREADY exists
                 if (!associatedFiles.Exists(f => f.FileNameWithoutCultureInfo == resXKey.FileNameWithoutCultureInfo))
                 {

@@ -74,13 +74,13 @@ namespace ResXResourceManagerTests
             using (ResXFolder folder = new ResXFolder())
             {
                 folder.Write(Path.Combine("de-DE", "Strings.de-DE.resx"), "Title", "Titel");
-                folder.Write(Path.Combine("de-DE", "Menu.de-DE.resx"), "File", "Datei");
+                folder.Write(Path.Combine("de-DE", "App.Menu.de-DE.resx"), "File", "Datei");
                 folder.Write(Path.Combine("de-DE", "Help.de-DE.resx"), "About", "Info");
                 string strings = folder.Write(Path.Combine("fr", "Strings.fr.resx"), "Title", "Titre");
-                string menu = folder.Write(Path.Combine("fr", "Menu.fr.resx"), "File", "Fichier");
+                string menu = folder.Write(Path.Combine("fr", "App.Menu.fr.resx"), "File", "Fichier");
 
                 List<ResXFileInfo> files = ResXResourceManagerUtility.GetAllAssociatedFilesFromFileNamePattern(folder.Root, "*.resx", true, false);
-                Assert.Equal(new string[] { "Help", "Menu", "Strings" }, files.Select(f => f.FileNameWithoutCultureInfo).OrderBy(n => n));
+                Assert.Equal(new string[] { "App.Menu", "Help", "Strings" }, files.Select(f => f.FileNameWithoutCultureInfo).OrderBy(n => n));
                 List<ResXFileInfo> polished = null;
                 string printed = Printed(() => polished = ResXResourceManagerUtility.PolishResXFileInfo(
                     files, new CultureInfo("fr-CA"), ResXResourceManagerUtility.AvailableCulturesOnDisk(folder.Root), folder.Root));
@@ -89,6 +89,8 @@ namespace ResXResourceManagerTests
                     new string[] { menu, strings }.Select(ResXFolder.Normalise),
                     polished.Select(f => ResXFolder.Normalise(f.FilePath)).OrderBy(p => p));
                 Assert.Contains("Help.fr.resx", printed);
+                Assert.False(ResXResourceManagerUtility.PolishResXFileInfo(
+                    new ResXFileInfo("Strings.resx", false), new CultureInfo("it-IT"), ResXResourceManagerUtility.AvailableCulturesOnDisk(folder.Root), folder.Root));
                 using (ResXResourceManager manager = new ResXResourceManager(polished, false))
                 {
                     Assert.Equal("Fichier", manager["File"]);

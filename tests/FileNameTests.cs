@@ -23,12 +23,14 @@ namespace ResXResourceManagerTests
         }
 
         [Fact]
-        public void AFileNameWithoutCultureHasNoQualifiedPath()
+        public void AFileNameWithoutCultureIsRebuiltWithoutOne()
         {
-            ResXFileInfo info = new ResXFileInfo("Strings.resx", true);
+            string path = Path.Combine(Path.GetTempPath(), "My.Strings.resx");
+            ResXFileInfo info = new ResXFileInfo(path, true);
 
             Assert.Null(info.Culture);
-            Assert.Null(info.GetQualifiedPath());
+            Assert.Equal(ResXFolder.Normalise(path), ResXFolder.Normalise(info.FilePath));
+            Assert.Equal("Strings.resx", new ResXFileInfo("Strings.resx", true).GetQualifiedPath());
         }
 
         [Fact]
@@ -38,6 +40,7 @@ namespace ResXResourceManagerTests
             Assert.Null(ResXResourceManagerUtility.GetCultureInfoFromFileName("Strings.resx"));
             Assert.Equal("Strings", ResXResourceManagerUtility.GetFileNameWithoutCultureInfo("Strings.de-DE.resx"));
             Assert.Equal("Strings", ResXResourceManagerUtility.GetFileNameWithoutCultureInfo("Strings.resx"));
+            Assert.Equal("My.Strings", ResXResourceManagerUtility.GetFileNameWithoutCultureInfo("My.Strings.resx"));
             Assert.True(ResXResourceManagerUtility.IsStringACultureInfo("fr-CA"));
             Assert.False(ResXResourceManagerUtility.IsStringACultureInfo("Strings"));
         }

@@ -92,8 +92,10 @@ namespace ResXResourceManagerTests
             {
                 string german = folder.Write("Strings.de-DE.resx", "Title", "Titel");
                 string french = folder.Write("Menu.fr.resx", "File", "Fichier");
+                string neutral = folder.Write("Help.resx", "About", "Info");
                 using (ResXResourceManager manager = new ResXResourceManager(new CultureInfo("de-DE")))
                 {
+                    Assert.False(manager.AddResXFile(neutral, false));
                     Assert.True(manager.ResXFileCanBeAdded(german));
                     Assert.False(manager.ResXFileCanBeAdded(french));
                     Assert.False(manager.AddResXFile(french, false));
@@ -111,6 +113,7 @@ namespace ResXResourceManagerTests
                 using (ResXResourceManager manager = new ResXResourceManager(false))
                 {
                     Assert.Throws<Exception>(() => manager.ResXFileCanBeAdded(german));
+                    Assert.False(manager.AddResXFile(neutral, false));
                 }
             }
         }
