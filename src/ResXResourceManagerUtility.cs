@@ -29,9 +29,10 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
             }
 
             // The extension without its leading dot is the culture in a name such as "Strings.de".
-            if (IsStringACultureInfo(fileExtension.Replace(".", string.Empty)))
+            string extensionName = fileExtension.Replace(".", string.Empty);
+            if (IsStringACultureInfo(extensionName))
             {
-                return new CultureInfo(fileExtension.Replace(".", string.Empty));
+                return new CultureInfo(extensionName);
             }
             else
             {
@@ -79,10 +80,10 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
             }
 
             string fileWOExtension = System.IO.Path.GetFileNameWithoutExtension(file);
+            string lastPart = fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1);
             // With no dot in the name, or a last dotted part that is not a culture, the name is
             // already free of culture and is returned as is, so "My.Strings.resx" gives "My.Strings".
-            if (fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1) == fileWOExtension
-                || !IsStringACultureInfo(fileWOExtension.Substring(fileWOExtension.LastIndexOf(".")+1)))
+            if (lastPart == fileWOExtension || !IsStringACultureInfo(lastPart))
             {
                 return fileWOExtension;
             }
