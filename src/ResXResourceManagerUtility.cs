@@ -40,11 +40,11 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 // For "Strings.de-DE.resx" the name without extension is "Strings.de-DE", so the
                 // candidate is "de-DE". With no dot, LastIndexOf gives -1 and the whole name is
                 // tested.
-                string micKey = fileWOExtension.Substring(fileWOExtension.LastIndexOf(".") + 1);
+                string lastPart = fileWOExtension.Substring(fileWOExtension.LastIndexOf(".") + 1);
 
-                if (IsStringACultureInfo(micKey))
+                if (IsStringACultureInfo(lastPart))
                 {
-                    return new CultureInfo(micKey);
+                    return new CultureInfo(lastPart);
                 }
                 else
                 {
