@@ -156,14 +156,13 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
         
         #region ResX utilities
         /// <summary>
-        /// The command to create a ResXFileType Struct
+        /// The command to create a ResXFileInfo object
         /// </summary>
         /// <param name="filePath">The full path name of the file</param>
-        /// <returns>The ResXFileType struct</returns>
+        /// <returns>The ResXFileInfo object</returns>
         public static ResXFileInfo GetResXFileInfo(string filePath)
         {
-            ResXFileInfo resXTypeStruct = new ResXFileInfo(filePath, false);
-            return resXTypeStruct;
+            return new ResXFileInfo(filePath, false);
         }
 
         /// <summary>
