@@ -250,8 +250,7 @@ namespace NationalInstruments.VeriStand.ResXResourceManager
                 string childFolder = string.Format(@"{0}\{1}", parentFolder, cultureInfo);
                 ResXFileInfo info = new ResXFileInfo(parentFolder + @"\" + filePattern,false);
                 // Builds a pattern such as "Strings.de.resx" from a base such as "Strings.resx". A
-                // pattern with no culture leaves FileExtension null, so the extension part comes
-                // out empty.
+                // pattern with no extension gets "resx" from ResXFileInfo.
                 string childFilePattern = string.Format(@"{0}.{1}.{2}", info.FileNameWithoutCultureInfo, cultureInfo.Name, info.FileExtension);
                 filesNames.AddRange(DirectoryUtilities.SearchFilesByPattern(childFolder, childFilePattern, true));
             }
